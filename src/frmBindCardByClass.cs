@@ -142,7 +142,7 @@ namespace ICCardMatch
 			// input alone.
 			if (SysGlobal.gDeviceType == DeviceType.Normal)
 			{
-				this.mDeviceHandle = ICCardMatch.Wish.Card.MWCard.rf_init(0, 9600);
+				this.mDeviceHandle = Wish.Card.MWCard.rf_init(0, 9600);
 				// Handles of zero or below count as failure, and the form returns before selecting
 				// the first student.
 				if (this.mDeviceHandle <= 0)
@@ -257,7 +257,7 @@ namespace ICCardMatch
 			});
 			while (!this.mTerminated)
 			{
-				short num = ICCardMatch.Wish.Card.MWCard.rf_card(this.mDeviceHandle, 1, array);
+				short num = Wish.Card.MWCard.rf_card(this.mDeviceHandle, 1, array);
 				if (num != 0)
 				{
 					// Clearing the last ID on a failed poll lets the same card be accepted again
@@ -271,7 +271,7 @@ namespace ICCardMatch
 					string text = "";
 					if (SysGlobal.CardIDLength == 8)
 					{
-						ICCardMatch.Wish.Card.MWCard.hex_a(array, array2, 4);
+						Wish.Card.MWCard.hex_a(array, array2, 4);
 						text = Encoding.ASCII.GetString(array2);
 					}
 					else
@@ -280,7 +280,7 @@ namespace ICCardMatch
 					}
 					// The card is halted after each read so the next rf_card poll does not keep
 					// returning the same selected card.
-					ICCardMatch.Wish.Card.MWCard.rf_halt(this.mDeviceHandle);
+					Wish.Card.MWCard.rf_halt(this.mDeviceHandle);
 					if (text == this.mCardID)
 					{
 						Thread.Sleep(200);
@@ -289,7 +289,7 @@ namespace ICCardMatch
 					{
 						if (this.mReadedBeep)
 						{
-							ICCardMatch.Wish.Card.MWCard.rf_beep(this.mDeviceHandle, 20);
+							Wish.Card.MWCard.rf_beep(this.mDeviceHandle, 20);
 						}
 						this.mCardID = text;
 						// ReadCallback touches controls and shows message boxes, so it must run on
@@ -334,7 +334,7 @@ namespace ICCardMatch
 		{
 			if (this.mDeviceHandle > 0)
 			{
-				ICCardMatch.Wish.Card.MWCard.rf_exit(this.mDeviceHandle);
+				Wish.Card.MWCard.rf_exit(this.mDeviceHandle);
 				this.mDeviceHandle = 0;
 			}
 		}
@@ -359,6 +359,8 @@ namespace ICCardMatch
 
 		private void frmBindCardByClass_FormClosing(object sender, FormClosingEventArgs e)
 		{
+			// The student list reloads its grid on OK, so closing reports OK.
+			this.DialogResult = DialogResult.OK;
 			if (this.btnStop.Enabled)
 			{
 				this.btnStop_Click(this.btnStop, null);

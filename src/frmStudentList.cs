@@ -12,6 +12,9 @@ namespace ICCardMatch {
     public partial class frmStudentList : Form {
         public frmStudentList() {
             InitializeComponent();
+            // Mono lays a ToolStripTextBox out at its TextBox's preferred width, which is 0 there:
+            // keep the designed width.
+            txtStudentCode.TextBox.MinimumSize = new System.Drawing.Size(140, 0);
             mHandler = new AsynchHttpResponseHandler(HttpResponseUI);
         }
 
@@ -290,50 +293,11 @@ namespace ICCardMatch {
         #region 读卡查找
         private string readedCardId = "";
         public void btnReadCardSearch_Click(object sender, EventArgs e) {
-            if(SysGlobal.gDeviceType == DeviceType.HID) {
-                using(HIDSwingCard frm = new HIDSwingCard()) {
-                    if(frm.ShowDialog(this) == DialogResult.OK) {
-                        readedCardId = frm.InputString;
-                    } else
-                        return;
-                }
-            } else {
-                //读卡准备
-                int icdev = MWCard.rf_init(0, 9600);
-                // rf_init returns a device handle; zero or negative means the reader could not be
-                // opened, and there is then nothing for rf_exit to release.
-                if(icdev <= 0) {
-                    MessageBox.Show(this, "IC卡读卡器初始化失败，请确定IC卡读卡器已连接到电脑的USB口上。", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    return;
-                }
-                byte[] snr = new byte[5];
-                byte[] bcSnr = new byte[8];
-                // snr has room for the UID the reader returns. A non-zero result means no card is
-                // present.
-                short result = MWCard.rf_card(icdev, 1, snr); //失败
-                if(result != 0) {
-                    // Every exit path after a successful rf_init calls rf_exit, so the reader is
-                    // not left held open for the next search.
-                    MWCard.rf_exit(icdev);
-                    MessageBox.Show(this, "读卡器没有检测到IC卡，请将IC卡放置在读卡器上。", "读卡", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    return;
-                }
-                //获取卡号成功
-                if(SysGlobal.CardIDLength == 8) //原始id转换
-                {
-                    MWCard.hex_a(snr, bcSnr, 4);
-                    readedCardId = Encoding.ASCII.GetString(bcSnr);
-                } else //补0转换
-                  {
-                    readedCardId = SysGlobal.ToCard10(snr);
-                }
-                // The card is halted before the beep and before the reader is released.
-                MWCard.rf_halt(icdev);
-                if(mReadedBeep) {
-                    MWCard.rf_beep(icdev, 20);
-                }
-                MWCard.rf_exit(icdev);
+            string cardId = HIDSwingCard.ReadCard(this, mReadedBeep);
+            if(cardId == null) {
+                return;
             }
+            readedCardId = cardId;
             txtStudentCode.Clear();
             LoadCardData();
         }
