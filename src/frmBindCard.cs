@@ -14,10 +14,6 @@ namespace ICCardMatch {
         public TextBox txtRealName;
         public TextBox txtClassName;
         private TextBox txtCardID;
-        private Label label1;
-        private Label label2;
-        private Label label3;
-        private Label label4;
         private Button btnRead;
         private Button btnOK;
         private Button btnCancel;
@@ -71,13 +67,12 @@ namespace ICCardMatch {
             base.Dispose(disposing);
         }
 
-        private Label AddLabel(string text, int y) {
+        private void AddLabel(string text, int y) {
             Label label = new Label();
             label.AutoSize = true;
             label.Location = new System.Drawing.Point(25, y + 3);
             label.Text = text;
             this.Controls.Add(label);
-            return label;
         }
 
         private TextBox AddTextBox(string name, int y, int width) {
@@ -107,10 +102,10 @@ namespace ICCardMatch {
 
         private void InitializeComponent() {
             this.SuspendLayout();
-            this.label1 = AddLabel("学  号:", 20);
-            this.label2 = AddLabel("姓  名:", 55);
-            this.label3 = AddLabel("班  级:", 90);
-            this.label4 = AddLabel("卡  号:", 125);
+            AddLabel("学  号:", 20);
+            AddLabel("姓  名:", 55);
+            AddLabel("班  级:", 90);
+            AddLabel("卡  号:", 125);
             this.txtStudentCode = AddTextBox("txtStudentCode", 20, 300);
             this.txtRealName = AddTextBox("txtRealName", 55, 300);
             this.txtClassName = AddTextBox("txtClassName", 90, 300);

@@ -194,15 +194,18 @@ namespace Stubs {
             return new {
                 Code = 0,
                 Msg = "",
-                Rows = list.Skip((page - 1) * PageSize).Take(PageSize).Select(s => new {
-                    s.StudentID,
-                    s.StudentCode,
-                    s.RealName,
-                    s.Sex,
-                    Academy = mData.Academies[ClassOf(s).Academy],
-                    ClassName = ClassOf(s).Name,
-                    s.CardID,
-                    s.BindTime
+                Rows = list.Skip((page - 1) * PageSize).Take(PageSize).Select(s => {
+                    SchoolClass c = ClassOf(s);
+                    return new {
+                        s.StudentID,
+                        s.StudentCode,
+                        s.RealName,
+                        s.Sex,
+                        Academy = mData.Academies[c.Academy],
+                        ClassName = c.Name,
+                        s.CardID,
+                        s.BindTime
+                    };
                 }),
                 PageCount = pageCount,
                 RecordCount = list.Count,
