@@ -112,8 +112,8 @@ namespace ICCardMatch
 			}
             string requestUri = Wish.Utility.HttpClientUtils.BuildRemoteUrl("ClassBindList?school=" + SysGlobal.gLoginInfo.SchoolCode + "&classid=" + this.mClassID, false);
             BindClassResult webMethod = Wish.Utility.HttpClientUtils.GetWebMethod<BindClassResult>(requestUri);
-			// On a non-zero code the list keeps whatever it held, including the designer sample
-			// row.
+			// On a non-zero code the list is emptied, so the designer sample row (no StudentID in its
+			// Tag) is never bound.
 			if (webMethod.Code == 0)
 			{
 				this.lvStudent.BeginUpdate();
@@ -136,6 +136,7 @@ namespace ICCardMatch
 			}
 			else
 			{
+				this.lvStudent.Items.Clear();
 				MessageBox.Show(this, webMethod.Msg, "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			}
 			// Only the Normal device type opens the USB reader; other types depend on keyboard
@@ -344,9 +345,14 @@ namespace ICCardMatch
 			this.Cursor = Cursors.WaitCursor;
 			try
 			{
-				// Stop only sets a flag; the thread leaves its loop on its next check, which may
-				// happen after this returns.
+				// Stop sets the flag and waits for the thread to leave its loop; messages are pumped
+				// meanwhile, as the thread's Invoke calls run on this thread. Closing stops it here
+				// too, so the reader is not released nor the form disposed under the thread.
 				this.mTerminated = true;
+				while (!this.mThread.Join(20))
+				{
+					Application.DoEvents();
+				}
 				this.btnStart.Enabled = true;
 				this.btnStop.Enabled = false;
 				this.StatusCallback("准备就绪");

@@ -207,6 +207,7 @@ namespace ICCardMatch {
                     classcode = (e.Node.Tag as ClassNode).id;
                     break;
             }
+            mCurrentPage = 1;
             LoadCardData();
         }
         #endregion
@@ -214,8 +215,10 @@ namespace ICCardMatch {
         private void btnQuery_Click(object sender, EventArgs e) {
             if(string.IsNullOrEmpty(txtStudentCode.Text.Trim())) {
                 MessageBox.Show(this, "请输入查询学生的学号或姓名(姓名支持模糊)。", "查询", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-            } else
+            } else {
+                mCurrentPage = 1;
                 LoadCardData();
+            }
         }
 
         private void txtStudentCode_KeyDown(object sender, KeyEventArgs e) {
@@ -299,6 +302,7 @@ namespace ICCardMatch {
             }
             readedCardId = cardId;
             txtStudentCode.Clear();
+            mCurrentPage = 1;
             LoadCardData();
         }
         private bool mReadedBeep = true;

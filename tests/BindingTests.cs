@@ -81,7 +81,10 @@ namespace ICCardMatch.Tests {
                 Place("C0000003");
                 Assert.True(Pump(() => Get<Button>(f, "btnStart").Enabled));
                 Assert.Equal("C0000003", students.Items[2].SubItems[2].Text);
+                Click(f, "btnStart");
+                System.Threading.Thread reading = Get<System.Threading.Thread>(f, "mThread");
                 f.Close();
+                Assert.False(reading.IsAlive); // closing while reading waits for the thread
             }));
             Assert.Equal(new[] { "C0000001", "C0000002", "C0000003" }, Cards());
         }
@@ -99,7 +102,7 @@ namespace ICCardMatch.Tests {
         }
 
         [Fact]
-        public void BatchWarnsWithoutAClassOrAReader() {
+        public void BatchWarnsWithoutAClassAReaderOrARoster() {
             Assert.Equal(new[] { "请在左侧树中选中需要批量绑定的班级。" }, Run(() => Click(List, "btnBindCardByClass")));
             Tree.SelectedNode = Tree.Nodes[0].Nodes[1].Nodes[0].Nodes[0];
             System.IO.File.Delete(ReaderFile);
@@ -109,6 +112,12 @@ namespace ICCardMatch.Tests {
                 f.Close();
             }));
             Assert.False(startEnabled);
+            SysGlobal.gDeviceType = DeviceType.HID;
+            frmBindCardByClass unknownClass = new frmBindCardByClass("?", 999);
+            bool shown = false;
+            unknownClass.Shown += delegate { shown = true; };
+            Assert.Equal(new[] { "班级不存在：999" }, Run(() => { unknownClass.Show(List); Pump(() => shown); }));
+            Type(unknownClass, "E0000001"); // the roster failed: no student is selected, nothing is bound
         }
     }
 }

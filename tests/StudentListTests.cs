@@ -84,10 +84,12 @@ namespace ICCardMatch.Tests {
         [Fact]
         public void ChoosingANodeFiltersTheList() {
             TreeNode school = Tree.Nodes[0];
+            Click(Pager, "btnLast");
             Tree.SelectedNode = school.Nodes[1];
             Assert.Equal(new[] { "2025010101", "2025010102" }, Codes());
             Tree.SelectedNode = school.Nodes[0].Nodes[0];
             Assert.Equal(7, Pager.RecordCount);
+            Assert.Equal(1, Pager.PageIndex); // a new filter starts at its first page
             Tree.SelectedNode = school.Nodes[0].Nodes[1].Nodes[0];
             Assert.Equal(new[] { "2024020101", "2024020102", "2024020103" }, Codes());
             Tree.SelectedNode = school;
