@@ -105,27 +105,27 @@ namespace ICCardMatch
 		private void frmBindCardByClass_Shown(object sender, EventArgs e)
 		{
 			// A missing or unparsable ReadedBeep setting falls back to beeping.
-			string value = ConfigurationManager.AppSettings["ReadedBeep"];
-			if (string.IsNullOrEmpty(value) || !bool.TryParse(value, out this.mReadedBeep))
+			string beep = ConfigurationManager.AppSettings["ReadedBeep"];
+			if (string.IsNullOrEmpty(beep) || !bool.TryParse(beep, out this.mReadedBeep))
 			{
 				this.mReadedBeep = true;
 			}
-            string requestUri = Wish.Utility.HttpClientUtils.BuildRemoteUrl("ClassBindList?school=" + SysGlobal.gLoginInfo.SchoolCode + "&classid=" + this.mClassID, false);
-            BindClassResult webMethod = Wish.Utility.HttpClientUtils.GetWebMethod<BindClassResult>(requestUri);
+			string requestUri = Wish.Utility.HttpClientUtils.BuildRemoteUrl("ClassBindList?school=" + SysGlobal.gLoginInfo.SchoolCode + "&classid=" + this.mClassID, false);
+			BindClassResult result = Wish.Utility.HttpClientUtils.GetWebMethod<BindClassResult>(requestUri);
 			// On a non-zero code the list is emptied, so the designer sample row (no StudentID in its
 			// Tag) is never bound.
-			if (webMethod.Code == 0)
+			if (result.Code == 0)
 			{
 				this.lvStudent.BeginUpdate();
 				try
 				{
 					this.lvStudent.Items.Clear();
-					foreach (BindClassItem current in webMethod.Rows)
+					foreach (BindClassItem student in result.Rows)
 					{
-						ListViewItem listViewItem = this.lvStudent.Items.Add(current.StudentCode);
-						listViewItem.Tag = current.StudentID;
-						listViewItem.SubItems.Add(current.RealName);
-						listViewItem.SubItems.Add(current.CardID);
+						ListViewItem listViewItem = this.lvStudent.Items.Add(student.StudentCode);
+						listViewItem.Tag = student.StudentID;
+						listViewItem.SubItems.Add(student.RealName);
+						listViewItem.SubItems.Add(student.CardID);
 						listViewItem.ImageIndex = 0;
 					}
 				}
@@ -137,7 +137,7 @@ namespace ICCardMatch
 			else
 			{
 				this.lvStudent.Items.Clear();
-				MessageBox.Show(this, webMethod.Msg, "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				MessageBox.Show(this, result.Msg, "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			}
 			// Only the Normal device type opens the USB reader; other types depend on keyboard
 			// input alone.
@@ -183,9 +183,9 @@ namespace ICCardMatch
 		/// stop. Any failure keeps the current student selected, so the same card can be presented
 		/// again.
 		/// </summary>
-		private bool ReadCallback(string ReadedCardID)
+		private bool ReadCallback(string readedCardId)
 		{
-			this.labCardID.Text = string.Format("卡号:{0}", ReadedCardID);
+			this.labCardID.Text = string.Format("卡号:{0}", readedCardId);
 			if (this.lvStudent.SelectedIndices.Count == 0)
 			{
 				return true;
@@ -194,34 +194,25 @@ namespace ICCardMatch
 			long studentID = (long)this.lvStudent.Items[this.lvStudent.SelectedIndices[0]].Tag;
 			Debug.WriteLine("正在将匹配数据提交到网络");
 			this.StatusCallback("正在将匹配数据提交到网络...");
-            string requestUri = Wish.Utility.HttpClientUtils.BuildRemoteUrl(string.Concat(new object[]
+			string requestUri = Wish.Utility.HttpClientUtils.BuildRemoteUrl("BindCard?school=" + SysGlobal.gLoginInfo.SchoolCode + "&studentid=" + studentID + "&cardid=" + readedCardId, false);
+			RemoteResult result = Wish.Utility.HttpClientUtils.GetWebMethod<RemoteResult>(requestUri);
+			if (result.Code == 0)
 			{
-				"BindCard?school=",
-				SysGlobal.gLoginInfo.SchoolCode,
-				"&studentid=",
-				studentID,
-				"&cardid=",
-				ReadedCardID
-			}), false);
-            RemoteResult webMethod = Wish.Utility.HttpClientUtils.GetWebMethod<RemoteResult>(requestUri);
-			int code = webMethod.Code;
-			if (code == 0)
-			{
-				int num = this.lvStudent.SelectedIndices[0];
-				this.lvStudent.Items[num].SubItems[2].Text = ReadedCardID;
+				int index = this.lvStudent.SelectedIndices[0];
+				this.lvStudent.Items[index].SubItems[2].Text = readedCardId;
 				// The last row has no next student, so the selection stays on it.
-				if (num + 1 == this.lvStudent.Items.Count)
+				if (index + 1 == this.lvStudent.Items.Count)
 				{
 					MessageBox.Show(this, "已经完成本班最后一个同学的匹配工作。", "匹配", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					return false;
 				}
-				this.lvStudent.Items[num].Selected = false;
-				this.lvStudent.Items[num + 1].Selected = true;
-				this.lvStudent.Items[num + 1].EnsureVisible();
+				this.lvStudent.Items[index].Selected = false;
+				this.lvStudent.Items[index + 1].Selected = true;
+				this.lvStudent.Items[index + 1].EnsureVisible();
 			}
-			else if (code != 1)
+			else if (result.Code != 1)
 			{
-				MessageBox.Show(this, webMethod.Msg, "匹配", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				MessageBox.Show(this, result.Msg, "匹配", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			}
 			else
 			{
@@ -250,16 +241,16 @@ namespace ICCardMatch
 		{
 			// UID buffer is 5 bytes; only the first 4 are hex-encoded below, so an 8-character ID
 			// comes from exactly 4 bytes, e.g. bytes 0xA8 0x45 0x15 0x72 give "A8451572".
-			byte[] array = new byte[5];
-			byte[] array2 = new byte[8];
+			byte[] snr = new byte[5];
+			byte[] bcSnr = new byte[8];
 			base.Invoke(this.StatusHandle, new object[]
 			{
 				"正在等待用户放置IC卡..."
 			});
 			while (!this.mTerminated)
 			{
-				short num = Wish.Card.MWCard.rf_card(this.mDeviceHandle, 1, array);
-				if (num != 0)
+				short result = Wish.Card.MWCard.rf_card(this.mDeviceHandle, 1, snr);
+				if (result != 0)
 				{
 					// Clearing the last ID on a failed poll lets the same card be accepted again
 					// once it has been lifted and placed back; while it stays on the reader, the
@@ -269,20 +260,20 @@ namespace ICCardMatch
 				}
 				else
 				{
-					string text = "";
+					string cardId;
 					if (SysGlobal.CardIDLength == 8)
 					{
-						Wish.Card.MWCard.hex_a(array, array2, 4);
-						text = Encoding.ASCII.GetString(array2);
+						Wish.Card.MWCard.hex_a(snr, bcSnr, 4);
+						cardId = Encoding.ASCII.GetString(bcSnr);
 					}
 					else
 					{
-						text = SysGlobal.ToCard10(array);
+						cardId = SysGlobal.ToCard10(snr);
 					}
 					// The card is halted after each read so the next rf_card poll does not keep
 					// returning the same selected card.
 					Wish.Card.MWCard.rf_halt(this.mDeviceHandle);
-					if (text == this.mCardID)
+					if (cardId == this.mCardID)
 					{
 						Thread.Sleep(200);
 					}
@@ -292,17 +283,17 @@ namespace ICCardMatch
 						{
 							Wish.Card.MWCard.rf_beep(this.mDeviceHandle, 20);
 						}
-						this.mCardID = text;
+						this.mCardID = cardId;
 						// ReadCallback touches controls and shows message boxes, so it must run on
 						// the UI thread; Invoke blocks this thread until the user closes any
 						// dialog.
-						bool flag = (bool)base.Invoke(this.CallbackHandle, new object[]
+						bool moreStudents = (bool)base.Invoke(this.CallbackHandle, new object[]
 						{
-							text
+							cardId
 						});
 						// False means the last student in the list was bound, so the loop ends
 						// without waiting for Stop.
-						if (!flag)
+						if (!moreStudents)
 						{
 							Debug.WriteLine("用户处理返回没有更多用户需要读卡");
 							break;
@@ -385,8 +376,8 @@ namespace ICCardMatch
 		private void InitializeComponent()
 		{
 			this.components = new Container();
-			ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(frmBindCardByClass));
-			ListViewItem value = new ListViewItem(new string[]
+			ComponentResourceManager resources = new ComponentResourceManager(typeof(frmBindCardByClass));
+			ListViewItem listViewItem1 = new ListViewItem(new string[]
 			{
 				"B20141502014",
 				"张三丰",
@@ -406,7 +397,7 @@ namespace ICCardMatch
 			this.panel1.SuspendLayout();
 			this.gbClass.SuspendLayout();
 			base.SuspendLayout();
-			this.imageList1.ImageStream = (ImageListStreamer)componentResourceManager.GetObject("imageList1.ImageStream");
+			this.imageList1.ImageStream = (ImageListStreamer)resources.GetObject("imageList1.ImageStream");
 			this.imageList1.TransparentColor = Color.Transparent;
 			this.imageList1.Images.SetKeyName(0, "person.ico");
 			this.imageList1.Images.SetKeyName(1, "arrow.net.ico");
@@ -468,7 +459,7 @@ namespace ICCardMatch
 			this.lvStudent.FullRowSelect = true;
 			this.lvStudent.Items.AddRange(new ListViewItem[]
 			{
-				value
+				listViewItem1
 			});
 			this.lvStudent.Location = new Point(3, 21);
 			this.lvStudent.Name = "lvStudent";
