@@ -7,6 +7,9 @@ using System.Threading;
 using System.Configuration;
 using System.Windows.Forms;
 using ICCardMatch.Models;
+using Wish.Card;
+using Wish.Utility;
+
 namespace ICCardMatch
 {
 	public class frmBindCardByClass : Form
@@ -45,9 +48,9 @@ namespace ICCardMatch
 
 		private bool mReadedBeep = true;
 
-		private frmBindCardByClass.ReadedCardIdHandle CallbackHandle = null;
+		private ReadedCardIdHandle CallbackHandle = null;
 
-		private frmBindCardByClass.ReadStatusHandle StatusHandle = null;
+		private ReadStatusHandle StatusHandle = null;
 
 		private EventHandler ThreadFinishHandle = null;
 
@@ -66,8 +69,8 @@ namespace ICCardMatch
 			this.InitializeComponent();
 			this.gbClass.Text = className;
 			this.mClassID = classId;
-			this.CallbackHandle = new frmBindCardByClass.ReadedCardIdHandle(this.ReadCallback);
-			this.StatusHandle = new frmBindCardByClass.ReadStatusHandle(this.StatusCallback);
+			this.CallbackHandle = new ReadedCardIdHandle(this.ReadCallback);
+			this.StatusHandle = new ReadStatusHandle(this.StatusCallback);
 			this.ThreadFinishHandle = new EventHandler(this.OnThreadFinish);
 		}
 
@@ -110,8 +113,8 @@ namespace ICCardMatch
 			{
 				this.mReadedBeep = true;
 			}
-			string requestUri = Wish.Utility.HttpClientUtils.BuildRemoteUrl("ClassBindList?school=" + SysGlobal.gLoginInfo.SchoolCode + "&classid=" + this.mClassID, false);
-			BindClassResult result = Wish.Utility.HttpClientUtils.GetWebMethod<BindClassResult>(requestUri);
+			string requestUri = HttpClientUtils.BuildRemoteUrl("ClassBindList?school=" + SysGlobal.gLoginInfo.SchoolCode + "&classid=" + this.mClassID, false);
+			BindClassResult result = HttpClientUtils.GetWebMethod<BindClassResult>(requestUri);
 			// On a non-zero code the list is emptied, so the designer sample row (no StudentID in its
 			// Tag) is never bound.
 			if (result.Code == 0)
@@ -137,19 +140,19 @@ namespace ICCardMatch
 			else
 			{
 				this.lvStudent.Items.Clear();
-				MessageBox.Show(this, result.Msg, "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				MessageBox.Show(this, result.Msg, "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 			// Only the Normal device type opens the USB reader; other types depend on keyboard
 			// input alone.
 			if (SysGlobal.gDeviceType == DeviceType.Normal)
 			{
-				this.mDeviceHandle = Wish.Card.MWCard.rf_init(0, 9600);
+				this.mDeviceHandle = MWCard.rf_init(0, 9600);
 				// Handles of zero or below count as failure, and the form returns before selecting
 				// the first student.
 				if (this.mDeviceHandle <= 0)
 				{
 					this.btnStart.Enabled = false;
-					MessageBox.Show(this, "IC卡读卡器初始化失败，请确定IC卡读卡器已连接到电脑的USB口上。", "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					MessageBox.Show(this, "IC卡读卡器初始化失败，请确定IC卡读卡器已连接到电脑的USB口上。", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					this.labTip.Text = "IC卡读卡器初始化失败，请确定IC卡读卡器已连接到电脑的USB口上。";
 					return;
 				}
@@ -194,8 +197,8 @@ namespace ICCardMatch
 			long studentID = (long)this.lvStudent.Items[this.lvStudent.SelectedIndices[0]].Tag;
 			Debug.WriteLine("正在将匹配数据提交到网络");
 			this.StatusCallback("正在将匹配数据提交到网络...");
-			string requestUri = Wish.Utility.HttpClientUtils.BuildRemoteUrl("BindCard?school=" + SysGlobal.gLoginInfo.SchoolCode + "&studentid=" + studentID + "&cardid=" + readedCardId, false);
-			RemoteResult result = Wish.Utility.HttpClientUtils.GetWebMethod<RemoteResult>(requestUri);
+			string requestUri = HttpClientUtils.BuildRemoteUrl("BindCard?school=" + SysGlobal.gLoginInfo.SchoolCode + "&studentid=" + studentID + "&cardid=" + readedCardId, false);
+			RemoteResult result = HttpClientUtils.GetWebMethod<RemoteResult>(requestUri);
 			if (result.Code == 0)
 			{
 				int index = this.lvStudent.SelectedIndices[0];
@@ -203,7 +206,7 @@ namespace ICCardMatch
 				// The last row has no next student, so the selection stays on it.
 				if (index + 1 == this.lvStudent.Items.Count)
 				{
-					MessageBox.Show(this, "已经完成本班最后一个同学的匹配工作。", "匹配", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+					MessageBox.Show(this, "已经完成本班最后一个同学的匹配工作。", "匹配", MessageBoxButtons.OK, MessageBoxIcon.Information);
 					return false;
 				}
 				this.lvStudent.Items[index].Selected = false;
@@ -212,11 +215,11 @@ namespace ICCardMatch
 			}
 			else if (result.Code != 1)
 			{
-				MessageBox.Show(this, result.Msg, "匹配", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				MessageBox.Show(this, result.Msg, "匹配", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 			else
 			{
-				MessageBox.Show(this, "查询学生信息失败，可能学生信息已被后台删除", "匹配", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				MessageBox.Show(this, "查询学生信息失败，可能学生信息已被后台删除", "匹配", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 			return true;
 		}
@@ -243,13 +246,13 @@ namespace ICCardMatch
 			// comes from exactly 4 bytes, e.g. bytes 0xA8 0x45 0x15 0x72 give "A8451572".
 			byte[] snr = new byte[5];
 			byte[] bcSnr = new byte[8];
-			base.Invoke(this.StatusHandle, new object[]
+			this.Invoke(this.StatusHandle, new object[]
 			{
 				"正在等待用户放置IC卡..."
 			});
 			while (!this.mTerminated)
 			{
-				short result = Wish.Card.MWCard.rf_card(this.mDeviceHandle, 1, snr);
+				short result = MWCard.rf_card(this.mDeviceHandle, 1, snr);
 				if (result != 0)
 				{
 					// Clearing the last ID on a failed poll lets the same card be accepted again
@@ -263,7 +266,7 @@ namespace ICCardMatch
 					string cardId;
 					if (SysGlobal.CardIDLength == 8)
 					{
-						Wish.Card.MWCard.hex_a(snr, bcSnr, 4);
+						MWCard.hex_a(snr, bcSnr, 4);
 						cardId = Encoding.ASCII.GetString(bcSnr);
 					}
 					else
@@ -272,7 +275,7 @@ namespace ICCardMatch
 					}
 					// The card is halted after each read so the next rf_card poll does not keep
 					// returning the same selected card.
-					Wish.Card.MWCard.rf_halt(this.mDeviceHandle);
+					MWCard.rf_halt(this.mDeviceHandle);
 					if (cardId == this.mCardID)
 					{
 						Thread.Sleep(200);
@@ -281,13 +284,13 @@ namespace ICCardMatch
 					{
 						if (this.mReadedBeep)
 						{
-							Wish.Card.MWCard.rf_beep(this.mDeviceHandle, 20);
+							MWCard.rf_beep(this.mDeviceHandle, 20);
 						}
 						this.mCardID = cardId;
 						// ReadCallback touches controls and shows message boxes, so it must run on
 						// the UI thread; Invoke blocks this thread until the user closes any
 						// dialog.
-						bool moreStudents = (bool)base.Invoke(this.CallbackHandle, new object[]
+						bool moreStudents = (bool)this.Invoke(this.CallbackHandle, new object[]
 						{
 							cardId
 						});
@@ -305,7 +308,7 @@ namespace ICCardMatch
 							Debug.WriteLine("终止变量已标记，退出线程");
 							break;
 						}
-						base.Invoke(this.StatusHandle, new object[]
+						this.Invoke(this.StatusHandle, new object[]
 						{
 							"正在等待用户放置IC卡..."
 						});
@@ -314,7 +317,7 @@ namespace ICCardMatch
 				}
 			}
 			// Two null arguments match the EventHandler signature of OnThreadFinish.
-			base.Invoke(this.ThreadFinishHandle, new object[2]);
+			this.Invoke(this.ThreadFinishHandle, new object[2]);
 			Debug.WriteLine("线程循环已退出");
 		}
 
@@ -326,7 +329,7 @@ namespace ICCardMatch
 		{
 			if (this.mDeviceHandle > 0)
 			{
-				Wish.Card.MWCard.rf_exit(this.mDeviceHandle);
+				MWCard.rf_exit(this.mDeviceHandle);
 				this.mDeviceHandle = 0;
 			}
 		}
@@ -396,7 +399,7 @@ namespace ICCardMatch
 			this.colCardID = new ColumnHeader();
 			this.panel1.SuspendLayout();
 			this.gbClass.SuspendLayout();
-			base.SuspendLayout();
+			this.SuspendLayout();
 			this.imageList1.ImageStream = (ImageListStreamer)resources.GetObject("imageList1.ImageStream");
 			this.imageList1.TransparentColor = Color.Transparent;
 			this.imageList1.Images.SetKeyName(0, "person.ico");
@@ -476,27 +479,27 @@ namespace ICCardMatch
 			this.colRealName.Width = 140;
 			this.colCardID.Text = "卡号";
 			this.colCardID.Width = 240;
-			base.AutoScaleDimensions = new SizeF(8f, 15f);
-			base.AutoScaleMode = AutoScaleMode.Font;
-			base.ClientSize = new Size(896, 549);
-			base.Controls.Add(this.gbClass);
-			base.Controls.Add(this.panel1);
-			base.FormBorderStyle = FormBorderStyle.FixedDialog;
-			base.KeyPreview = true;
-			base.MaximizeBox = false;
-			base.MinimizeBox = false;
-			base.Name = "frmBindCardByClass";
-			base.Padding = new Padding(0, 12, 0, 0);
-			base.ShowInTaskbar = false;
-			base.StartPosition = FormStartPosition.CenterParent;
+			this.AutoScaleDimensions = new SizeF(8f, 15f);
+			this.AutoScaleMode = AutoScaleMode.Font;
+			this.ClientSize = new Size(896, 549);
+			this.Controls.Add(this.gbClass);
+			this.Controls.Add(this.panel1);
+			this.FormBorderStyle = FormBorderStyle.FixedDialog;
+			this.KeyPreview = true;
+			this.MaximizeBox = false;
+			this.MinimizeBox = false;
+			this.Name = "frmBindCardByClass";
+			this.Padding = new Padding(0, 12, 0, 0);
+			this.ShowInTaskbar = false;
+			this.StartPosition = FormStartPosition.CenterParent;
 			this.Text = "批量绑定卡号";
-			base.FormClosing += new FormClosingEventHandler(this.frmBindCardByClass_FormClosing);
-			base.FormClosed += new FormClosedEventHandler(this.frmBindCardByClass_FormClosed);
-			base.Shown += new EventHandler(this.frmBindCardByClass_Shown);
+			this.FormClosing += new FormClosingEventHandler(this.frmBindCardByClass_FormClosing);
+			this.FormClosed += new FormClosedEventHandler(this.frmBindCardByClass_FormClosed);
+			this.Shown += new EventHandler(this.frmBindCardByClass_Shown);
 			this.panel1.ResumeLayout(false);
 			this.panel1.PerformLayout();
 			this.gbClass.ResumeLayout(false);
-			base.ResumeLayout(false);
+			this.ResumeLayout(false);
 		}
 	}
 }
