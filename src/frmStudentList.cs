@@ -1,11 +1,9 @@
 using Newtonsoft.Json;
 using System;
 using System.Data;
-using System.Text;
 using System.Web;
 using System.Windows.Forms;
 using ICCardMatch.Models;
-using Wish.Card;
 using Wish.Utility;
 
 namespace ICCardMatch {
@@ -129,13 +127,13 @@ namespace ICCardMatch {
         /// 对服务器发起异步请求获取班级树
         /// </summary>
         private void LoadTree() {
-            string p = string.Format("/static/{0}/{1}.htm", SysGlobal.gLoginInfo.SchoolCode, HttpClientUtils.CustomEncrypt("studentclass"));
-            AsynchHttpClient mClient = new AsynchHttpClient(p);
-            mClient.OnAsynchHttpResponse += MClient_OnAsynchHttpResponse;
-            mClient.Execute();
+            string path = string.Format("/static/{0}/{1}.htm", SysGlobal.gLoginInfo.SchoolCode, HttpClientUtils.CustomEncrypt("studentclass"));
+            AsynchHttpClient client = new AsynchHttpClient(path);
+            client.OnAsynchHttpResponse += Client_OnAsynchHttpResponse;
+            client.Execute();
         }
 
-        private void MClient_OnAsynchHttpResponse(bool success, string content) {
+        private void Client_OnAsynchHttpResponse(bool success, string content) {
             //所有与UI界面相关的，都要置入UI线程
             Invoke(mHandler, success, content);
         }
