@@ -79,7 +79,7 @@ namespace ICCardMatch {
         /// </summary>
         protected override void OnKeyPress(KeyPressEventArgs e) {
             base.OnKeyPress(e);
-            if((e.KeyChar == '\r')) {
+            if(e.KeyChar == '\r') {
                 DialogResult = DialogResult.OK;
             } else {
                 // Nothing clears the buffer, so every keystroke before Enter becomes part of the
